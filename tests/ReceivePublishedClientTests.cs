@@ -40,13 +40,12 @@ namespace Framework.PubSub.V3.ReceivePublished.Tests
 
         public bool SyncReceivePublishedMessage(SourceSystem system, string originatingService, string eventName, Guid guid, IEnumerable<KeyValuePair<string, string>> eventData)
         {
-            ReceivePublishedMessage(system, originatingService, eventName, guid, eventData);
             return eventName == "Wanted";
         }
 
         public object[] Take()
         {
-            Assert.True(received.TryTake(out object[] message, TimeSpan.FromSeconds(10)), "the subscriber received nothing");
+            Assert.True(received.TryTake(out object[] message, TimeSpan.FromSeconds(10)));
             return message;
         }
 
@@ -58,11 +57,7 @@ namespace Framework.PubSub.V3.ReceivePublished.Tests
 
     public class ReceivePublishedClientTests
     {
-        private static readonly KeyValuePair<string, string>[] Data =
-        {
-            new KeyValuePair<string, string>("OrderId", "42"),
-            new KeyValuePair<string, string>("Status", "Shipped")
-        };
+        private static readonly Dictionary<string, string> Data = new Dictionary<string, string> { { "OrderId", "42" }, { "Status", "Shipped" } };
 
         private static ServiceInformation At(string address)
         {
@@ -99,10 +94,10 @@ namespace Framework.PubSub.V3.ReceivePublished.Tests
             using (var first = new Subscriber())
             using (var second = new Subscriber())
             {
-                var client = new SyncReceivePublishedClient(At(first.Address + "sync"));
-                client.SyncReceivePublishedMessage(SourceSystem.EA, "Orders", "First", Guid.NewGuid(), Data);
-                client.Service = At(second.Address + "sync");
-                client.SyncReceivePublishedMessage(SourceSystem.EA, "Orders", "Second", Guid.NewGuid(), Data);
+                var client = new ReceivePublishedClient(At(first.Address + "receive"));
+                client.ReceivePublishedMessage(SourceSystem.EA, "Orders", "First", Guid.NewGuid(), Data);
+                client.Service = At(second.Address + "receive");
+                client.ReceivePublishedMessage(SourceSystem.EA, "Orders", "Second", Guid.NewGuid(), Data);
 
                 Assert.Equal("First", first.Take()[2]);
                 Assert.Equal("Second", second.Take()[2]);

@@ -15,16 +15,12 @@ namespace Framework.ServiceLocator
         /// <param name="channelDelegate">Creates the channel; it is given the contract's type</param>
         public static void RunContract<T>(Action<T> action, Func<Type, T> channelDelegate)
         {
-            GetFromContract<T, object>(channel =>
-            {
-                action(channel);
-                return null;
-            }, channelDelegate);
+            GetFromContract<T, object>(channel => { action(channel); return null; }, channelDelegate);
         }
 
         /// <summary>
-        /// Run an operation on a new channel and return its result. The channel is closed after
-        /// the call, or aborted when the call fails, and the exception reaches the caller.
+        /// Run an operation on a new channel, close it and return the result; on failure the
+        /// channel is aborted and the exception rethrown.
         /// </summary>
         /// <param name="func">Operation to run</param>
         /// <param name="channelDelegate">Creates the channel; it is given the contract's type</param>

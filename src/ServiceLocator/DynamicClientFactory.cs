@@ -9,10 +9,9 @@ namespace Framework.ServiceLocator.Factories
     public static class DynamicClientFactory
     {
         /// <summary>
-        /// Create a new channel of contract T to the address of the service
+        /// Create a channel of contract T to the service
         /// </summary>
         /// <param name="service">Service information</param>
-        /// <returns>An unopened channel; the caller closes it.</returns>
         public static T GetChannel<T>(ServiceInformation service)
         {
             return new ChannelFactory<T>(new BasicHttpBinding(), new EndpointAddress(service.Address)).CreateChannel();
